@@ -439,6 +439,8 @@ namespace UnityEngine
         /// <summary>A fresh engine and device: no objects, time at zero, nothing saved, signed out.</summary>
         public static void Reset()
         {
+            foreach (var o in Engine.objects) o.destroyed = true;
+            foreach (var c in Engine.components) c.destroyed = true;
             Engine.objects.Clear();
             Engine.components.Clear();
             Engine.coroutines.Clear();
