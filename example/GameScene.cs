@@ -282,11 +282,10 @@ public static class GameScene
         var enemy = Obj(name, tile, 0, 0.9f, EnemyLayer, "Enemy");
         enemy.Sprite(Art(name));
         var anim = enemy.Anim();
-        anim.AddState("Attack", 0.4f).On(0.3f, "Attack");
-        anim.AddState("Hit", 0.2f);
         anim.AddState("Die", 0.5f, hold: true).On(0.5f, "OnDeath");
+        anim.AddState("Hit", 0.2f);
+        anim.AddState("Attack", 0.4f).On(0.3f, "Attack");
         enemy.Box(0.8f, 0.8f);
-        enemy.Box(0.8f, 0.8f, true);
         enemy.Add<Enemy>(("enemyType", type), ("maxHealth", 2), ("attackDamage", 1), ("attackRange", 1), ("attackDelay", 1f), ("attackInterval", 2f),
             ("affectedLayers", playerMask), ("shakeDuration", 0.1f), ("shakeMagnitudes", new Vector2(0.05f, 0.05f)), ("shakeSpeed", 10f));
         return tile;
@@ -322,13 +321,15 @@ public static class GameScene
         var player = Prefab("Knight " + knight, PlayerLayer, "Player");
         player.Sprite(Art("Knight " + knight));
         var anim = player.Anim();
+        anim.AddState("Die", 1f, hold: true).On(0.5f, "Die");
         anim.AddState("Jump", 0.1f).On(0.02f, "TriggerJump");
         anim.AddState("Slash", 0.25f).On(0.25f, "CompleteAttack");
         anim.AddState("Stab", 0.25f).On(0.25f, "CompleteAttack");
-        anim.AddState("Die", 1f, hold: true).On(0.5f, "Die");
         var body = player.AddComponent<Rigidbody2D>();
         body.gravityScale = 1;
-        player.Box(0.5f, 1f);
+        // Solid feet to stand on, and a trigger body that enemies, pickups, doors and lava meet.
+        player.Box(0.5f, 0.2f, false, 0, -0.4f);
+        player.Box(0.5f, 1f, true);
         var mask = Obj("Mask", player);
         mask.AddComponent<SpriteMask>();
         player.Add<PlayerManager>(("maximumHealth", 3), ("invulnerabilityDuration", 1f), ("invulnerabilityFlashDuration", 0.2f),

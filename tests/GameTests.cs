@@ -124,6 +124,7 @@ public class GameTests : SceneTest
         Assert.Equal(3, player.CurrentHealth);
         player.TakeDamage(3);
         Assert.True(died);
+        Host.Step();
         Assert.Equal("Die", player.GetComponent<Animator>().CurrentState);
         Assert.False(GameManager.Singleton.GameOver);
         Seconds(0.6f);

@@ -2,7 +2,10 @@
 // with a length, timed events (sent like SendMessage to the animator's object) and timed sprites.
 // The first state is the default: entered on enable, and returned to when a state's length has
 // passed, unless that state holds or names the state that follows it (an exit transition).
-// Play and a trigger naming a state enter it at once.
+// Play enters a state at once. Triggers take effect at the animator's next update: of the states
+// that the pending triggers name, the one declared first is entered (as an Any State's ordered
+// transitions would), and the pending triggers are used up; a trigger naming no state is only
+// remembered until then.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -89,12 +92,7 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
 
-        public void SetTrigger(int id)
-        {
-            State state = Find(id);
-            if (state != null) Enter(state, 0);
-            else triggers.Add(id);
-        }
+        public void SetTrigger(int id) => triggers.Add(id);
 
         public void ResetTrigger(string name) => triggers.Remove(StringToHash(name));
         public void ResetTrigger(int id) => triggers.Remove(id);
@@ -105,6 +103,7 @@ namespace UnityEngine
 
         internal override void EngineEnable()
         {
+            triggers.Clear();
             if (states.Count > 0) Enter(states[0], 0);
         }
 
@@ -118,6 +117,12 @@ namespace UnityEngine
         internal void Tick(float deltaTime)
         {
             if (current == null || deltaTime <= 0) return;
+            State triggered = states.FirstOrDefault(s => triggers.Contains(StringToHash(s.name)));
+            if (triggered != null)
+            {
+                triggers.Clear();
+                Enter(triggered, 0);
+            }
             State state = current;
             stateTime += deltaTime;
             float from = lastTime, to = stateTime;
