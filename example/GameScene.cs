@@ -87,12 +87,14 @@ public static class GameScene
             ("warn", Clip("Warn")), ("smash", Clip("Smash")));
 
         var hydroTile = TilePrefab("Hydro Tile");
-        hydroTile.Box(0.8f, 3f, true, 0, 2f);
+        // The water is a trigger that the clips raise at the burst and lower as it retracts.
+        hydroTile.Box(0.4f, 3f, true, 0, 2f).enabled = false;
+        void Water(GameObject go, bool up) => go.GetComponents<BoxCollider2D>()[1].enabled = up;
         var hydroAnim = hydroTile.Anim();
-        hydroAnim.AddState("Warn", 0.5f).On(0.5f, "StartBurst").Then("Burst");
+        hydroAnim.AddState("Warn", 0.5f).On(0.5f, "StartBurst").Does(0.5f, go => Water(go, true)).Then("Burst");
         hydroAnim.AddState("Burst", 1f, hold: true);
-        hydroAnim.AddState("Retract", 0.3f).On(0.3f, "EndBurst");
-        hydroAnim.AddState("Reset", 0.1f).On(0f, "EndBurst");
+        hydroAnim.AddState("Retract", 0.3f).Does(0f, go => Water(go, false)).On(0.3f, "EndBurst");
+        hydroAnim.AddState("Reset", 0.1f).Does(0f, go => Water(go, false)).On(0f, "EndBurst");
         Audio(Obj("Hydro Audio", hydroTile), "Water");
         var height = Obj("Height", hydroTile, 0, 3);
         hydroTile.Add<HydroPillar>(("burstInterval", 2f), ("burstDuration", 1.5f), ("heightOffset", 3f), ("lerpSpeed", 4f),
@@ -327,9 +329,10 @@ public static class GameScene
         anim.AddState("Stab", 0.25f).On(0.25f, "CompleteAttack");
         var body = player.AddComponent<Rigidbody2D>();
         body.gravityScale = 1;
-        // Solid feet to stand on, and a trigger body that enemies, pickups, doors and lava meet.
-        player.Box(0.5f, 0.2f, false, 0, -0.4f);
-        player.Box(0.5f, 1f, true);
+        // Narrow solid feet to stand on, and above them a wider trigger body that enemies, pickups,
+        // doors and lava meet; a pickup never meets both in one frame.
+        player.Box(0.2f, 0.2f, false, 0, -0.4f);
+        player.Box(0.5f, 0.8f, true, 0, 0.1f);
         var mask = Obj("Mask", player);
         mask.AddComponent<SpriteMask>();
         player.Add<PlayerManager>(("maximumHealth", 3), ("invulnerabilityDuration", 1f), ("invulnerabilityFlashDuration", 0.2f),

@@ -1,11 +1,13 @@
 // Stand-in for the engine's (UnityEngine) Animator. The host declares its states (AddState), each
-// with a length, timed events (sent like SendMessage to the animator's object) and timed sprites.
+// with a length, timed events (sent like SendMessage to the animator's object), timed sprites and
+// other timed property changes of the object (as a clip animates, say, a collider's enabled).
 // The first state is the default: entered on enable, and returned to when a state's length has
 // passed, unless that state holds or names the state that follows it (an exit transition).
 // Play enters a state at once. Triggers take effect at the animator's next update: of the states
 // that the pending triggers name, the one declared first is entered (as an Any State's ordered
 // transitions would), and the pending triggers are used up; a trigger naming no state is only
 // remembered until then.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -20,7 +22,7 @@ namespace UnityEngine
             internal readonly bool hold;
             internal string next;
             internal readonly List<(float time, string function)> events = new List<(float, string)>();
-            internal readonly List<(float time, Sprite sprite)> sprites = new List<(float, Sprite)>();
+            internal readonly List<(float time, Action<GameObject> change)> changes = new List<(float, Action<GameObject>)>();
 
             internal State(string name, float length, bool hold)
             {
@@ -44,9 +46,16 @@ namespace UnityEngine
             }
 
             /// <summary>Sets the object's sprite at that time of the state.</summary>
-            public State Shows(float time, Sprite sprite)
+            public State Shows(float time, Sprite sprite) => Does(time, go =>
             {
-                sprites.Add((time, sprite));
+                var renderer = go.GetComponent<SpriteRenderer>();
+                if (renderer != null) renderer.sprite = sprite;
+            });
+
+            /// <summary>An animated property: the change is made to the animator's object at that time.</summary>
+            public State Does(float time, Action<GameObject> change)
+            {
+                changes.Add((time, change));
                 return this;
             }
         }
@@ -128,11 +137,7 @@ namespace UnityEngine
             float from = lastTime, to = stateTime;
             lastTime = stateTime;
 
-            foreach (var key in state.sprites.Where(k => k.time > from && k.time <= to).ToArray())
-            {
-                var renderer = GetComponent<SpriteRenderer>();
-                if (renderer != null) renderer.sprite = key.sprite;
-            }
+            foreach (var key in state.changes.Where(k => k.time > from && k.time <= to).ToArray()) key.change(gameObject);
             foreach (var e in state.events.Where(e => e.time > from && e.time <= to).OrderBy(e => e.time).ToArray())
             {
                 if (destroyed || current != state || !gameObject.activeInHierarchy) return;
