@@ -103,7 +103,7 @@ public class PlayerManager : MonoBehaviour, IDamageable
 
         if (Invulnerable) {
 
-            if (anim.HasState(0, blockID) && active.Ongoing) {
+            if (anim.HasState(0, blockID) && PerformingActive) {
                 hitAudioSource.PlayOneShot(blockSound);
                 anim.SetTrigger(blockID);
             }

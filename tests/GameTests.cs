@@ -132,6 +132,17 @@ public class GameTests : SceneTest
     }
 
     [Fact]
+    public void AShieldKnightHitTwiceBeforeAnyInputIsOnlyHurtOnce()
+    {
+        var player = StartGame(knight: 1);
+        player.TakeDamage(1);
+        player.TakeDamage(1);
+        Host.Step();
+        Assert.Equal(2, player.CurrentHealth);
+        Assert.NotEqual("Block", player.GetComponent<Animator>().CurrentState);
+    }
+
+    [Fact]
     public void CameraFollowsShakesBackAndLavaSurfaceScrolls()
     {
         var player = StartGame();

@@ -348,6 +348,9 @@ namespace UnityEngine
             foreach (var a in components.OfType<Animator>().ToArray())
                 if (!a.destroyed && a.isActiveAndEnabled && IsLive(a.gameObject)) a.Tick(Time.deltaTime);
 
+            foreach (var source in components.OfType<AudioSource>())
+                if (source.isPlaying && !AudioListener.pause && !source.destroyed) source.time += Host.FrameLength;
+
             Physics2D.Step(Time.deltaTime);
 
             foreach (var d in delayed.Where(d => d.time <= Time.time + 1e-5f).ToArray())

@@ -87,6 +87,7 @@ namespace UnityEngine
         public static float volume { get; set; } = 1;
     }
 
+    /// <summary>Plays nothing; while playing, its time runs on unscaled frames (paused with the listener).</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
