@@ -19,7 +19,7 @@ namespace GooglePlayGames
         public Achievement GetAchievement(string achievementId)
         {
             if (!achievements.TryGetValue(achievementId, out var a))
-                achievements[achievementId] = a = new Achievement { Id = achievementId };
+                achievements[achievementId] = a = new Achievement();
             return a;
         }
 
@@ -48,7 +48,6 @@ namespace GooglePlayGames.BasicApi
 {
     public class Achievement
     {
-        public string Id { get; set; }
         public int CurrentSteps { get; set; }
         public bool IsUnlocked { get; set; }
     }

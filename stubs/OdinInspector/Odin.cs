@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Sirenix.OdinInspector
 {
-    public enum ButtonSizes { Small, Medium, Large }
+    public enum ButtonSizes { Small }
 
     [AttributeUsage(AttributeTargets.All)]
     public sealed class TabGroupAttribute : Attribute { public TabGroupAttribute(string group) { } }

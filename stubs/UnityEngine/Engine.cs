@@ -384,7 +384,7 @@ namespace UnityEngine
             try { scene.build(); }
             finally { loading--; }
             foreach (var go in objects.Where(g => g.transform.parentTransform == null && !g.isAsset).ToArray()) Activate(go);
-            SceneManager.RaiseLoaded(new Scene(index, scene.name));
+            SceneManager.RaiseLoaded(new Scene());
             foreach (var op in pendingLoads) op.isDone = true;
             pendingLoads.Clear();
         }
@@ -404,7 +404,7 @@ namespace UnityEngine
     public static class Host
     {
         /// <summary>Unscaled length of one frame in seconds.</summary>
-        public static float FrameLength = 1f / 60f;
+        internal const float FrameLength = 1f / 60f;
 
         /// <summary>Exceptions that scripts threw inside messages and coroutines.</summary>
         public static IReadOnlyList<Exception> LoggedExceptions => Engine.exceptions;

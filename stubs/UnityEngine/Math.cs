@@ -175,7 +175,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        public Keyframe[] keys;
+        [SerializeField] private Keyframe[] keys;
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         // Linear between keys; held flat before the first key and after the last.

@@ -27,10 +27,10 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { }
-        public static void LogException(Exception exception) => Engine.exceptions.Add(exception);
+        internal static void LogException(Exception exception) => Engine.exceptions.Add(exception);
     }
 
-    public enum KeyCode { None, Return, Escape, Space }
+    public enum KeyCode { None, Return, Escape }
 
     public static class Input
     {
@@ -138,11 +138,9 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         private readonly int frame;
-        public string url { get; }
 
         public WWW(string url, byte[] postData)
         {
-            this.url = url;
             frame = Engine.frame;
             Host.Requests.Add((url, postData == null ? null : Encoding.UTF8.GetString(postData)));
         }

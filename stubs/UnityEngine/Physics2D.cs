@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public enum RigidbodyConstraints2D
     {
-        None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7
+        FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezeAll = 7
     }
 
     public class Rigidbody2D : Component
@@ -47,7 +47,6 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
         public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public struct ContactPoint2D
@@ -65,13 +64,12 @@ namespace UnityEngine
         }
         public Collider2D collider { get; }
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
         public ContactPoint2D GetContact(int index) => contact;
     }
 
     public static class Physics2D
     {
-        public static Vector2 gravity = new Vector2(0, -9.81f);
+        private const float Gravity = -9.81f;
         internal static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         private const float Touch = 1e-3f;
 
@@ -111,7 +109,7 @@ namespace UnityEngine
                 if (t.HasValue && t.Value <= distance && t.Value < best)
                 {
                     best = t.Value;
-                    hit = new RaycastHit2D { collider = c, point = origin + dir * t.Value, distance = t.Value };
+                    hit = new RaycastHit2D { collider = c, point = origin + dir * t.Value };
                 }
             }
             return hit;
@@ -151,7 +149,7 @@ namespace UnityEngine
                 if (body.destroyed || body.isKinematic || !body.gameObject.activeInHierarchy || !Engine.IsLive(body.gameObject) || dt <= 0) continue;
                 bool freezeX = (body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0;
                 bool freezeY = (body.constraints & RigidbodyConstraints2D.FreezePositionY) != 0;
-                if (!freezeY) body.velocity.y += gravity.y * body.gravityScale * dt;
+                if (!freezeY) body.velocity.y += Gravity * body.gravityScale * dt;
                 float dx = freezeX ? 0 : body.velocity.x * dt, dy = freezeY ? 0 : body.velocity.y * dt;
                 var own = all.FirstOrDefault(c => c.gameObject == body.gameObject && !c.isTrigger);
                 if (own != null && dy < 0)

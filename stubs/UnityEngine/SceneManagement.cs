@@ -13,14 +13,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
-    public struct Scene
-    {
-        internal Scene(int buildIndex, string name) { this.buildIndex = buildIndex; this.name = name; }
-        public int buildIndex { get; }
-        public string name { get; }
-    }
+    public struct Scene { }
 
     public static class SceneManager
     {
