@@ -49,10 +49,10 @@ public static class GameScene
         var heartTile = TilePrefab("Heart Tile");
         PickupPrefab("Heart", heartTile, 0, 1, coinFx, null);
         var gemTile = TilePrefab("Gem Tile");
-        var gem = PickupObject("Gem", gemTile, coinFx, null);
+        var gem = PickupObject("Gem", gemTile, null);
         gem.AddComponent<Gem>().Set("hoverTime", 0.5f).Set("hoverMaxHeight", 0.2f).Set("useFx", coinFx);
         var keyTile = TilePrefab("Key Tile");
-        var key = PickupObject("Key", keyTile, coinFx, null);
+        var key = PickupObject("Key", keyTile, null);
         key.Sprite(Art("Key"));
         key.AddComponent<Key>().Set("hoverTime", 0.5f).Set("hoverMaxHeight", 0.2f).Set("useFx", coinFx).Set("disabledColor", Color.grey);
 
@@ -264,7 +264,7 @@ public static class GameScene
         return tile;
     }
 
-    private static GameObject PickupObject(string name, GameObject tile, GameObject fx, string tag)
+    private static GameObject PickupObject(string name, GameObject tile, string tag)
     {
         var pickup = Obj(name, tile, 0, 1, PickupLayer, tag);
         pickup.Box(0.5f, 0.5f, true);
@@ -273,7 +273,7 @@ public static class GameScene
 
     private static void PickupPrefab(string name, GameObject tile, int coins, int health, GameObject fx, string tag)
     {
-        var pickup = PickupObject(name, tile, fx, tag);
+        var pickup = PickupObject(name, tile, tag);
         pickup.Sprite(Art(name));
         pickup.Add<Pickup>(("coinValue", coins), ("healthValue", health), ("hoverTime", 0.5f), ("hoverMaxHeight", 0.2f), ("useFx", fx));
     }

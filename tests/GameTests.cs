@@ -22,7 +22,9 @@ public class GameTests : SceneTest
         Click("Tutorial Continue Button");
         Host.Step();
         Click("Tutorial Continue Button");
-        Seconds(1.2f);
+        Seconds(0.2f);
+        Assert.True(GameObject.Find("Spawn Fx(Clone)").GetComponent<AudioSource>().isPlaying);
+        Seconds(1);
         Assert.Equal("Knight Blue(Clone)", Player.name);
         Assert.Equal(new Vector3(1, 1, 0), Player.transform.position);
         Assert.Equal("Sword(Clone)", Player.GetComponentsInChildren<Transform>().Single(t => t.CompareTag("Weapon")).name);
