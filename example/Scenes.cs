@@ -7,7 +7,7 @@ public static class Scenes
 
     public static void Register()
     {
-        Host.RegisterScene(Menu, "Menu", MenuScene.Create);
-        Host.RegisterScene(Game, "Game", GameScene.Create);
+        Host.RegisterScene(Menu, MenuScene.Create);
+        Host.RegisterScene(Game, GameScene.Create);
     }
 }

@@ -19,7 +19,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<(Object obj, float time)> delayed = new List<(Object, float)>();
         internal static readonly List<Object> toDestroy = new List<Object>();
-        internal static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
+        internal static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
         internal static readonly List<AsyncOperation> pendingLoads = new List<AsyncOperation>();
         internal static readonly List<Exception> exceptions = new List<Exception>();
         private static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
@@ -228,7 +228,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return Time.time >= c.waitUntil - 1e-5f;
                 case CustomYieldInstruction y: return !y.keepWaiting;
-                case AsyncOperation op: return op.isDone;
                 default: return true;
             }
         }
@@ -379,9 +378,8 @@ namespace UnityEngine
             coroutines.Clear();
             delayed.Clear();
             Physics2D.contacts.Clear();
-            var scene = scenes[index];
             loading++;
-            try { scene.build(); }
+            try { scenes[index](); }
             finally { loading--; }
             foreach (var go in objects.Where(g => g.transform.parentTransform == null && !g.isAsset).ToArray()) Activate(go);
             SceneManager.RaiseLoaded(new Scene());
@@ -412,7 +410,7 @@ namespace UnityEngine
         /// <summary>Each WWW request sent: its url and its body.</summary>
         public static readonly List<(string url, string body)> Requests = new List<(string, string)>();
 
-        public static void RegisterScene(int buildIndex, string name, Action build) => Engine.scenes[buildIndex] = (name, build);
+        public static void RegisterScene(int buildIndex, Action build) => Engine.scenes[buildIndex] = build;
 
         /// <summary>A new prefab root: it and its children are an asset that gets no messages until copied.</summary>
         public static GameObject Prefab(string name) => new GameObject(name) { isAsset = true };
