@@ -191,7 +191,7 @@ public class LevelCreator : MonoBehaviour
                 index = Random.Range(0, levelTiles.Length);
             }
 
-            var levelTile = Instantiate(GetTile().tile, previousPosition + new Vector2(tileSpacing, 0), Quaternion.identity, transform);
+            var levelTile = Instantiate(levelTiles[index].tile, previousPosition + new Vector2(tileSpacing, 0), Quaternion.identity, transform);
             levelTile.transform.position = new Vector3(levelTile.transform.position.x,
                 Mathf.Clamp(yPos, maxYBounds.x, maxYBounds.y), 0);
             previousPosition = levelTile.transform.position;

@@ -34,6 +34,19 @@ public class GameTests : SceneTest
     }
 
     [Fact]
+    public void TheOpeningTilesHoldNoTraps()
+    {
+        for (int seed = 0; seed < 10; seed++)
+        {
+            Random.InitState(seed);
+            Load(Scenes.Game);
+            var creator = Object.FindObjectOfType<LevelCreator>();
+            var traps = Field<Tile[]>(creator, "levelTiles").Where(t => t.type == TileType.Trap).Select(t => t.tile.name + "(Clone)").ToList();
+            Assert.DoesNotContain(creator.transform.Cast<Transform>(), tile => traps.Contains(tile.name));
+        }
+    }
+
+    [Fact]
     public void ASavedSelectionSpawnsThatKnightAndWeapon()
     {
         var player = StartGame(knight: 2, weapon: 1);
