@@ -122,6 +122,7 @@ public class HydroPillar : MonoBehaviour, ITrap
             return;
         if (Mathf.Abs(transform.position.x - playerTransform.position.x) > 0.5f)
         {
+            playerTransform.GetComponent<Rigidbody2D>().isKinematic = false;
             playerTransform = null;
             return;
         }

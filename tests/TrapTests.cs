@@ -72,6 +72,22 @@ public class TrapTests : SceneTest
     }
 
     [Fact]
+    public void JumpingOffTheHydroPillarWhileHeldLetsThePlayerFallOntoTheNextTile()
+    {
+        var player = StartGame();
+        var pillar = PlaceTile("Hydro Tile", 2).GetComponent<HydroPillar>();
+        PlaceTile("Stone Tile", 3, 0);
+        var body = player.GetComponent<Rigidbody2D>();
+        Jump();
+        Assert.True(Until(() => body.isKinematic, 200));
+        Seconds(0.2f);
+        Jump();
+        Seconds(0.5f);
+        Assert.False(body.isKinematic);
+        Assert.Equal(new Vector3(3, 1, 0), player.transform.position);
+    }
+
+    [Fact]
     public void AFallingTileShakesUnderThePlayerThenFallsAndIsGoneUnlessSwitchedOff()
     {
         StartGame();
