@@ -20,6 +20,11 @@ public class AudioManager : MonoBehaviour
         }
     }
 
+    private void Start()
+    {
+        UpdateListeners();
+    }
+
     public void ToggleMuted()
     {
         Muted = !Muted;

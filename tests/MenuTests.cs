@@ -140,6 +140,15 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
+    public void ASavedMuteIsAppliedWhenTheMenuStarts()
+    {
+        PlayerPrefs.SetInt("Muted", 1);
+        Load(Scenes.Menu);
+        Assert.True(AudioListener.pause);
+        Assert.Equal(0, AudioListener.volume);
+    }
+
+    [Fact]
     public void TheMenuTutorialWalksAllPhasesLiftingEachButtonAndPuttingItBack()
     {
         PlayerPrefs.SetInt("Coins", 100);
