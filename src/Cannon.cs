@@ -13,9 +13,12 @@ public class Cannon : MonoBehaviour, ITrap {
     public bool Active { get { return _active; }
     set {
         _active = value;
-        if (!_active && gameObject != null) {
+        if (gameObject != null) {
                 StopAllCoroutines();
-                animator.SetTrigger(resetId);
+                if (_active)
+                    StartCoroutine(ModulateExplosions());
+                else
+                    animator.SetTrigger(resetId);
             }
         }
     }
@@ -37,7 +40,6 @@ public class Cannon : MonoBehaviour, ITrap {
 
     private void OnEnable() {
         Active = true;
-        StartCoroutine(ModulateExplosions());
     }
     
     private IEnumerator ModulateExplosions() {

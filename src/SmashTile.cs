@@ -22,10 +22,13 @@ public class SmashTile : MonoBehaviour, ITrap
         set
         {
             _active = value;
-            if (!_active && gameObject != null)
+            if (gameObject != null)
             {
                 StopAllCoroutines();
-                anim.SetTrigger("Reset");
+                if (_active)
+                    StartCoroutine(Smash());
+                else
+                    anim.SetTrigger("Reset");
             }
         }
     }

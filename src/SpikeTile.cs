@@ -22,10 +22,13 @@ public class SpikeTile : MonoBehaviour, ITrap
         set
         {
             _active = value;
-            if (!_active && gameObject != null)
+            if (gameObject != null)
             {
                 StopAllCoroutines();
-                animator.SetTrigger(resetId);
+                if (_active)
+                    StartCoroutine(ModulateSpikes());
+                else
+                    animator.SetTrigger(resetId);
             }
         }
     }

@@ -259,6 +259,29 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
+    public void ASlimedTrapResumesItsCycleWhenSwitchedBackOn()
+    {
+        foreach (var (tile, state, interval) in new[] { ("Spike Tile", "Extend", 2f), ("Cannon Tile", "Explode", 3f), ("Smash Tile", "Smash", 3f) })
+        {
+            StartGame(knight: 4);
+            var trap = PlaceTile(tile, 2).GetComponent<ITrap>();
+            var anim = ((Component)trap).GetComponent<Animator>();
+            Host.Step();
+            Click("Ability Tap Button");
+            Assert.True(Until(() => !trap.Active, 30));
+            Assert.True(Until(() => trap.Active, 240));
+            int entries = 0;
+            for (int frame = 0; frame < (2 * interval + 0.5f) * 60; frame++)
+            {
+                string before = anim.CurrentState;
+                Host.Step();
+                if (anim.CurrentState == state && before != state) entries++;
+            }
+            Assert.Equal(2, entries);
+        }
+    }
+
+    [Fact]
     public void WealthDrawsTheCoinsInRangeEachThenWorthTwo()
     {
         StartGame(knight: 5);
