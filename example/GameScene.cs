@@ -284,7 +284,7 @@ public static class GameScene
         var enemy = Obj(name, tile, 0, 0.9f, EnemyLayer, "Enemy");
         enemy.Sprite(Art(name));
         var anim = enemy.Anim();
-        anim.AddState("Die", 0.5f, hold: true).On(0.5f, "OnDeath");
+        anim.AddState("Die", 0.5f).Final().On(0.5f, "OnDeath");
         anim.AddState("Hit", 0.2f);
         anim.AddState("Attack", 0.4f).On(0.3f, "Attack");
         enemy.Box(0.8f, 0.8f);
@@ -323,7 +323,7 @@ public static class GameScene
         var player = Prefab("Knight " + knight, PlayerLayer, "Player");
         player.Sprite(Art("Knight " + knight));
         var anim = player.Anim();
-        anim.AddState("Die", 1f, hold: true).On(0.5f, "Die");
+        anim.AddState("Die", 1f).Final().On(0.5f, "Die");
         anim.AddState("Jump", 0.1f).On(0.02f, "TriggerJump");
         anim.AddState("Slash", 0.25f).On(0.25f, "CompleteAttack");
         anim.AddState("Stab", 0.25f).On(0.25f, "CompleteAttack");

@@ -314,6 +314,23 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
+    public void AnEnemyKilledJustBeforeItsSwingDiesAndHurtsNoMore()
+    {
+        var player = StartGame();
+        var bat = EnemyAt(2);
+        Host.Step();
+        Seconds(0.5f);
+        Click("Slash Button");
+        Seconds(0.3f);
+        Click("Stab Button");
+        Host.Step(10);
+        Assert.Equal(0, bat.CurrentHealth);
+        Seconds(3);
+        Assert.True(bat == null);
+        Assert.Equal(3, player.CurrentHealth);
+    }
+
+    [Fact]
     public void AKilledEnemyDiesCountsItsAchievementAndASpawnOnItsTileKillsIt()
     {
         Social.localUser.Authenticate(null);

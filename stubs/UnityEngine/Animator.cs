@@ -6,7 +6,7 @@
 // Play enters a state at once. Triggers take effect at the animator's next update: of the states
 // that the pending triggers name, the one declared first is entered (as an Any State's ordered
 // transitions would), and the pending triggers are used up; a trigger naming no state is only
-// remembered until then.
+// remembered until then. A final state (a death) has no way out: triggers no longer leave it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,7 @@ namespace UnityEngine
             internal readonly float length;
             internal readonly bool hold;
             internal string next;
+            internal bool final;
             internal readonly List<(float time, string function)> events = new List<(float, string)>();
             internal readonly List<(float time, Action<GameObject> change)> changes = new List<(float, Action<GameObject>)>();
 
@@ -42,6 +43,13 @@ namespace UnityEngine
             public State Then(string nextState)
             {
                 next = nextState;
+                return this;
+            }
+
+            /// <summary>A state with no way out (a death): triggers no longer leave it, and it holds.</summary>
+            public State Final()
+            {
+                final = true;
                 return this;
             }
 
@@ -126,7 +134,7 @@ namespace UnityEngine
         internal void Tick(float deltaTime)
         {
             if (current == null || deltaTime <= 0) return;
-            State triggered = states.FirstOrDefault(s => triggers.Contains(StringToHash(s.name)));
+            State triggered = current.final ? null : states.FirstOrDefault(s => triggers.Contains(StringToHash(s.name)));
             if (triggered != null)
             {
                 triggers.Clear();
@@ -144,7 +152,7 @@ namespace UnityEngine
                 foreach (var mb in gameObject.components.OfType<MonoBehaviour>().ToArray())
                     Engine.Send(mb, e.function);
             }
-            if (current == state && to >= state.length && !state.hold)
+            if (current == state && to >= state.length && !state.hold && !state.final)
                 Enter(states.FirstOrDefault(s => s.name == state.next) ?? states[0], 0);
         }
     }
