@@ -110,6 +110,24 @@ public class TrapTests : SceneTest
     }
 
     [Fact]
+    public void ThePlayerStaysOnAShakingFallingTileAndFallsWithIt()
+    {
+        var player = StartGame();
+        var tile = PlaceTile("Falling Tile", 2).transform;
+        Host.Step();
+        Click("Jump Button");
+        Assert.True(Until(() => CameraAudio(3).isPlaying, 60));
+        for (int frame = 0; frame < 55; frame++)
+        {
+            Host.Step();
+            Assert.Equal(tile.position.y + 1, player.transform.position.y, 1);
+        }
+        Seconds(0.6f);
+        Assert.True(tile.position.y < -0.5f);
+        Assert.InRange(player.transform.position.y - tile.position.y, 0.9f, 1.2f);
+    }
+
+    [Fact]
     public void ASpringThrowsThePlayerAheadOnceLayingTilesAndCountingOne()
     {
         var player = StartGame();

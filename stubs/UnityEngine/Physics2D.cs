@@ -1,5 +1,6 @@
 // Stand-in for the engine's (UnityEngine) 2D physics: axis-aligned box colliders, ray, line, box
-// and overlap queries by layer mask, a plain body step (velocity, gravity, landing on solid boxes)
+// and overlap queries by layer mask, a plain body step (velocity, gravity, landing on solid boxes,
+// out of which a slightly sunk body is pushed on top, and moving with a falling body it rests on)
 // and the trigger and collision messages. No rotation and no layer matrix.
 using System;
 using System.Collections.Generic;
@@ -156,18 +157,25 @@ namespace UnityEngine
                 {
                     var box = own.Box;
                     float? landing = null;
+                    Rigidbody2D support = null;
                     foreach (var other in all)
                     {
                         if (other.isTrigger || other.Body == body) continue;
                         var ob = other.Box;
                         bool across = box.min.x + dx < ob.max.x - Touch && ob.min.x < box.max.x + dx - Touch;
-                        if (across && box.min.y >= ob.max.y - Touch && box.min.y + dy < ob.max.y && (landing == null || ob.max.y > landing))
+                        // A body sunk into a box less deep than it overlaps it across is pushed out on top.
+                        float overlap = Math.Min(box.max.x + dx, ob.max.x) - Math.Max(box.min.x + dx, ob.min.x);
+                        bool onTop = box.min.y >= ob.max.y - Touch || ob.max.y - box.min.y < overlap;
+                        if (across && onTop && box.min.y + dy < ob.max.y && (landing == null || ob.max.y > landing))
+                        {
                             landing = ob.max.y;
+                            support = other.Body;
+                        }
                     }
                     if (landing.HasValue)
                     {
                         dy = landing.Value - box.min.y;
-                        body.velocity.y = 0;
+                        body.velocity.y = support != null ? support.velocity.y : 0;
                     }
                 }
                 body.transform.position += new Vector3(dx, dy, 0);
