@@ -428,11 +428,17 @@ public static class GameScene
                 break;
             case "Boomerang":
                 weapon.Add<NormalWeapon>(("damage", 1), ("range", 1), ("affectedLayers", enemyMask));
-                var boomerang = Obj("Boomerang Blade", weapon, 0.5f, 0);
+                var boomerang = Obj("Boomerang Blade", weapon, 0.5f, 0, active: false);
                 boomerang.Sprite(Art("Boomerang Blade"));
                 boomerang.Box(0.5f, 0.5f, true);
                 boomerang.Add<Boomerang>(("damage", 1), ("parentRenderer", renderer), ("defaultSprite", Art("Boomerang Blade")),
                     ("startPos", new Vector3(0.5f, 0, 0)));
+                // The Stab clip throws the blade two tiles out and back, the held boomerang hidden meanwhile.
+                GameObject Blade(GameObject w) => w.transform.GetChild(1).gameObject;
+                stab.Does(0f, w => { Blade(w).SetActive(true); w.GetComponent<SpriteRenderer>().enabled = false; });
+                foreach (var (time, x) in new[] { (0.05f, 1.1f), (0.1f, 1.7f), (0.125f, 2.2f), (0.15f, 1.7f), (0.2f, 1.1f) })
+                    stab.Does(time, w => Blade(w).transform.localPosition = new Vector3(x, 0, 0));
+                stab.Does(0.25f, w => Blade(w).SetActive(false));
                 break;
             case "Net":
                 weapon.Add<NormalWeapon>(("damage", 1), ("range", 1), ("affectedLayers", enemyMask));

@@ -124,21 +124,26 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
-    public void TheBoomerangDamagesEnemiesItTouchesAndResetsWhenPutAway()
+    public void TheStabThrowsTheBoomerangOutAndBackHittingEnemiesInItsPath()
     {
         var player = StartGame(weapon: 3);
-        var enemy = EnemyAt(2);
+        var beside = EnemyAt(2);
+        var beyond = EnemyAt(3);
         Host.Step(2);
-        Assert.Equal(1, enemy.CurrentHealth);
+        Assert.Equal(2, beside.CurrentHealth);
+        var weapon = player.GetComponentInChildren<NormalWeapon>().transform;
+        var blade = weapon.Cast<Transform>().Single(t => t.name == "Boomerang Blade").gameObject;
+        Assert.False(blade.activeSelf);
 
-        var blade = player.GetComponentInChildren<Boomerang>();
-        blade.transform.localPosition = new Vector3(3, 0, 0);
-        blade.GetComponent<SpriteRenderer>().sprite = null;
-        blade.transform.parent.GetComponent<SpriteRenderer>().enabled = false;
-        player.GetComponent<PlayerCombat>().OnStartActive();
+        Click("Stab Button");
+        Host.Step(3);
+        Assert.True(blade.activeSelf);
+        Assert.False(weapon.GetComponent<SpriteRenderer>().enabled);
+        Seconds(0.3f);
+        Assert.Equal(1, beyond.CurrentHealth);
+        Assert.False(blade.activeSelf);
         Assert.Equal(new Vector3(0.5f, 0, 0), blade.transform.localPosition);
-        Assert.Equal("Boomerang Blade", blade.GetComponent<SpriteRenderer>().sprite.name);
-        Assert.True(blade.transform.parent.GetComponent<SpriteRenderer>().enabled);
+        Assert.True(weapon.GetComponent<SpriteRenderer>().enabled);
     }
 
     [Fact]
