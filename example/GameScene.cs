@@ -296,7 +296,7 @@ public static class GameScene
     private static GameObject DoorPrefab(string name, bool locked)
     {
         var tile = TilePrefab(name);
-        var door = Obj("Door", tile, 0, 1);
+        var door = Obj("Door", tile, 0, 1, DoorLayer);
         door.Sprite(Art("Door"));
         door.Anim().AddState("Open", 0.5f, hold: true).On(0.5f, "EnterDoor");
         door.Box(0.8f, 1f, true);
@@ -428,7 +428,7 @@ public static class GameScene
                 break;
             case "Boomerang":
                 weapon.Add<NormalWeapon>(("damage", 1), ("range", 1), ("affectedLayers", enemyMask));
-                var boomerang = Obj("Boomerang Blade", weapon, 0.5f, 0, active: false);
+                var boomerang = Obj("Boomerang Blade", weapon, 0.5f, 0, WeaponLayer, active: false);
                 boomerang.Sprite(Art("Boomerang Blade"));
                 boomerang.Box(0.5f, 0.5f, true);
                 boomerang.Add<Boomerang>(("damage", 1), ("parentRenderer", renderer), ("defaultSprite", Art("Boomerang Blade")),
@@ -442,7 +442,7 @@ public static class GameScene
                 break;
             case "Net":
                 weapon.Add<NormalWeapon>(("damage", 1), ("range", 1), ("affectedLayers", enemyMask));
-                Obj("Net Mesh", weapon, 0.5f, 0, PlayerLayer, "Net").Box(0.6f, 0.8f, true);
+                Obj("Net Mesh", weapon, 0.5f, 0, WeaponLayer, "Net").Box(0.6f, 0.8f, true);
                 break;
             default:
                 weapon.Add<NormalWeapon>(("damage", 1), ("range", name == "Spear" ? 2 : 1), ("affectedLayers", enemyMask));

@@ -94,6 +94,16 @@ public class DoorTests : SceneTest
     }
 
     [Fact]
+    public void ANetKnightOpensTheDoorHeStandsIn()
+    {
+        StartGame(knight: 4, weapon: 5);
+        PlaceTile("Unlocked Door Tile", 3);
+        Jump();
+        EnterDoor();
+        Assert.True(GameManager.Singleton.InCoinRoom);
+    }
+
+    [Fact]
     public void FallingFarBelowKillsThePlayer()
     {
         var player = StartGame();

@@ -1,7 +1,8 @@
 // Stand-in for the engine's (UnityEngine) 2D physics: axis-aligned box colliders, ray, line, box
 // and overlap queries by layer mask, a plain body step (velocity, gravity, landing on solid boxes,
 // out of which a slightly sunk body is pushed on top, and moving with a falling body it rests on)
-// and the trigger and collision messages. No rotation and no layer matrix.
+// and the trigger and collision messages between the layers that the layer collision matrix lets
+// meet. No rotation.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,6 +74,13 @@ namespace UnityEngine
         private const float Gravity = -9.81f;
         internal static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         private const float Touch = 1e-3f;
+        private static readonly bool[,] ignored = new bool[32, 32];
+
+        /// <summary>The layer collision matrix: colliders on these two layers no longer meet.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) =>
+            ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
+
+        private static bool Meet(Collider2D a, Collider2D b) => !ignored[a.gameObject.layer, b.gameObject.layer];
 
         private static IEnumerable<Collider2D> Colliders(int layerMask) =>
             Engine.components.OfType<Collider2D>().Where(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy
@@ -160,7 +168,7 @@ namespace UnityEngine
                     Rigidbody2D support = null;
                     foreach (var other in all)
                     {
-                        if (other.isTrigger || other.Body == body) continue;
+                        if (other.isTrigger || other.Body == body || !Meet(own, other)) continue;
                         var ob = other.Box;
                         bool across = box.min.x + dx < ob.max.x - Touch && ob.min.x < box.max.x + dx - Touch;
                         // A body sunk into a box less deep than it overlaps it across is pushed out on top.
@@ -193,7 +201,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    if ((bodies[i] is null && bodies[j] is null) || ReferenceEquals(bodies[i], bodies[j])) continue;
+                    if ((bodies[i] is null && bodies[j] is null) || ReferenceEquals(bodies[i], bodies[j]) || !Meet(a, b)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (Overlaps(boxes[i], boxes[j], trigger ? -Touch : Touch)) now.Add((a, b));
                 }
