@@ -217,10 +217,11 @@ public static class GameScene
         var panel = Obj("Game Over Menu", gameOver, active: false);
         var score = Text("Score Text", panel);
         var highScore = Text("High Score Text", panel);
-        var continueScreen = Obj("Continue Screen", panel);
-        var continueButton = Button("Continue Button", continueScreen);
-        var coinContinue = Button("Coin Continue Button", continueScreen, () => menu.CoinContinue());
-        var adContinue = Button("Ad Continue Button", continueScreen, () => menu.ShowAd());
+        // The Continue Button opens the continue screen; choosing a continue closes it.
+        var continueScreen = Obj("Continue Screen", panel, active: false);
+        var continueButton = Button("Continue Button", panel, () => continueScreen.SetActive(true));
+        var coinContinue = Button("Coin Continue Button", continueScreen, () => menu.CoinContinue(), () => continueScreen.SetActive(false));
+        var adContinue = Button("Ad Continue Button", continueScreen, () => menu.ShowAd(), () => continueScreen.SetActive(false));
         Button("Restart Button", panel, () => menu.Restart());
         Button("Menu Button", panel, () => menu.ReturnToMainMenu());
         var loadScreen = Obj("Load Screen", canvas, active: false);

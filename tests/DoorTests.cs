@@ -122,6 +122,7 @@ public class DoorTests : SceneTest
         Assert.True(GameManager.Singleton.InCoinRoom);
         GameManager.Singleton.CollectedCoins = 20;
         Die();
+        Click("Continue Button");
         Click("Coin Continue Button");
         Seconds(2);
         Assert.False(GameManager.Singleton.InCoinRoom);
@@ -145,6 +146,7 @@ public class DoorTests : SceneTest
         Assert.Equal("Your Score : 2", Text("Score Text"));
         Assert.Equal("High Score : 50", Text("High Score Text"));
         Assert.False(Named<Button>("Coin Continue Button").interactable);
+        Click("Continue Button");
         Click("Coin Continue Button");
         Assert.True(Named("Game Over Menu").activeSelf);
         Seconds(1);
@@ -166,6 +168,7 @@ public class DoorTests : SceneTest
         Assert.Equal(2, PlayerPrefs.GetInt("High Score"));
         Assert.True(Named<Button>("Coin Continue Button").interactable);
 
+        Click("Continue Button");
         Click("Coin Continue Button");
         Assert.Equal(15, GameManager.Singleton.CollectedCoins);
         Assert.False(Named("Game Over Menu").activeSelf);
@@ -177,17 +180,39 @@ public class DoorTests : SceneTest
     }
 
     [Fact]
+    public void TheContinueButtonOpensTheContinueScreenAndARunHasOneContinue()
+    {
+        PlayerPrefs.SetInt("Coins", 30);
+        StartGame();
+        Die();
+        Assert.False(Named("Continue Screen").activeSelf);
+        Click("Continue Button");
+        Assert.True(Named("Continue Screen").activeSelf);
+        Click("Coin Continue Button");
+        Seconds(1.2f);
+        Assert.True(Player.Alive);
+
+        Die();
+        Assert.True(Named("Game Over Menu").activeSelf);
+        Assert.False(Named<Button>("Continue Button").interactable);
+        Click("Continue Button");
+        Assert.False(Named("Continue Screen").activeSelf);
+        Assert.Equal(20, GameManager.Singleton.CollectedCoins);
+    }
+
+    [Fact]
     public void AFinishedAdRevivesASkippedOneOnlyClosesTheContinueAndNoAdStillContinues()
     {
         StartGame();
         Advertisement.Ready = true;
         Die();
         Advertisement.Outcome = ShowResult.Skipped;
+        Click("Continue Button");
         Click("Ad Continue Button");
         Assert.False(Named("Continue Screen").activeSelf);
         Assert.True(Named("Game Over Menu").activeSelf);
 
-        Named("Continue Screen").SetActive(true);
+        Click("Continue Button");
         Advertisement.Outcome = ShowResult.Finished;
         Click("Ad Continue Button");
         Assert.Equal(new[] { "AdComplete" }, AnalyticsEvent.Sent);
@@ -195,8 +220,15 @@ public class DoorTests : SceneTest
         Seconds(1.2f);
         Assert.True(Player.Alive);
 
+        Die();
+        Click("Restart Button");
+        Host.Step(2);
+        Click("Tutorial Continue Button");
+        Click("Tutorial Continue Button");
+        Seconds(1.2f);
         Advertisement.Ready = false;
         Die();
+        Click("Continue Button");
         Click("Ad Continue Button");
         Seconds(1.2f);
         Assert.True(Player.Alive);
