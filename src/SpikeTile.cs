@@ -42,7 +42,6 @@ public class SpikeTile : MonoBehaviour, ITrap
         if (extendId == 0)
             extendId = Animator.StringToHash("Extend");
         animator = GetComponentInParent<Animator>();
-        StartCoroutine(ModulateSpikes());
 
         source = GetComponentInChildren<AudioSource>();
         source.enabled = false;
