@@ -49,6 +49,11 @@ public class SpikeTile : MonoBehaviour, ITrap
         Active = true;
     }
 
+    private void OnEnable()
+    {
+        Active = true;
+    }
+
     private IEnumerator ModulateSpikes()
     {
         while (true)

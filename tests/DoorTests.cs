@@ -94,6 +94,22 @@ public class DoorTests : SceneTest
     }
 
     [Fact]
+    public void ASpikeLaidBeforeACoinRoomExtendsAgainAfterIt()
+    {
+        var player = StartGame();
+        PlaceTile("Unlocked Door Tile", 2);
+        var spike = PlaceTile("Spike Tile", 4).GetComponent<Animator>();
+        Named("Lava").transform.position = new Vector3(0, -2, 0);
+        EnterDoor();
+        var end = Room.GetChild(Room.childCount - 1);
+        for (int i = 0; i < 10 && player.transform.position.x < end.position.x - 0.5f; i++) Jump();
+        Click("Stab Button");
+        Seconds(1.6f);
+        Assert.False(GameManager.Singleton.InCoinRoom);
+        Assert.True(Until(() => spike.CurrentState == "Extend", 150));
+    }
+
+    [Fact]
     public void ANetKnightOpensTheDoorHeStandsIn()
     {
         StartGame(knight: 4, weapon: 5);
