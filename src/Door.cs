@@ -78,7 +78,7 @@ public class Door : MonoBehaviour {
 
     private void Update() {
         if (!used)
-            PlayerWithinRange = playerManager != null && playerManager.transform.position.x + range >= transform.position.x && playerManager.transform.position.x + range <= transform.position.x + range;
+            PlayerWithinRange = playerManager != null && playerManager.transform.position.x + range >= transform.position.x && playerManager.transform.position.x - range <= transform.position.x;
     }
 
     public void EnterDoor() {

@@ -7,7 +7,7 @@ public class KeyTrigger : MonoBehaviour
     private float range;
     private PlayerManager playerManager;
 
-    private bool PlayerWithin => playerManager != null && playerManager.transform.position.x + range >= transform.position.x && playerManager.transform.position.x + range <= transform.position.x + range;
+    private bool PlayerWithin => playerManager != null && playerManager.transform.position.x + range >= transform.position.x && playerManager.transform.position.x - range <= transform.position.x;
 
     private void Start()
     {

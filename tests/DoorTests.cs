@@ -29,6 +29,7 @@ public class DoorTests : SceneTest
         StartGame();
         var unlocked = PlaceTile("Unlocked Door Tile", 3).GetComponentInChildren<Door>();
         var locked = PlaceTile("Locked Door Tile", 4).GetComponentInChildren<Door>();
+        var hint = PlaceTile("Locked Door Tile", 2).GetComponentInChildren<KeyTrigger>().GetComponent<Animator>();
         Host.Step(2);
         Assert.True(unlocked.GetComponent<Animator>().GetBool("Within"));
         Assert.Equal(Color.white, Field<SpriteRenderer>(unlocked, "unlockSprite").color);
@@ -37,7 +38,9 @@ public class DoorTests : SceneTest
 
         Jump();
         Jump();
+        Assert.True(hint.GetBool("Within"));
         Jump();
+        Assert.True(unlocked.GetComponent<Animator>().GetBool("Within"));
         Click("Stab Button");
         Seconds(0.6f);
         Assert.False(locked.used);
