@@ -60,7 +60,7 @@ public class Wealth : MonoBehaviour, IActive
             if (coinTransform == null) { break; }
 
             float progress = Mathf.Clamp01(elapsed / attractDuration);
-            coinTransform.position = pointOnOuterCircle + (dirToPlayer * (progress * collectionRadius));
+            coinTransform.position = pointOnOuterCircle + (dirToPlayer * progress);
             elapsed += Time.deltaTime;
             yield return null;
         }

@@ -293,10 +293,13 @@ public class CombatTests : SceneTest
         PlaceTile("Coin Tile", 2);
         PlaceTile("Coin Tile", 3);
         Host.Step();
+        var coin = TileAt(3).GetComponentInChildren<Pickup>().transform;
         Click("Ability Tap Button");
+        Assert.True(Until(() => Player.GetComponentInChildren<ParticleSystem>().isPlaying, 30));
+        Seconds(0.15f);
+        Assert.Equal(2, (coin.position - Player.transform.position).magnitude, 0);
         Seconds(1);
         Assert.Equal(4, GameManager.Singleton.CollectedCoins);
-        Assert.True(Player.GetComponentInChildren<ParticleSystem>().isPlaying);
     }
 
     [Fact]
