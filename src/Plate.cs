@@ -65,7 +65,7 @@ public class Plate : MonoBehaviour, IActive
         nextPosition = Physics2D.Raycast((Vector2)transform.position + new Vector2(0, -10), Vector2.up,
                        20, tileLayers);
 
-        Vector2 lastPosition = nextPosition.collider.transform.position;
+        Vector2 lastPosition = nextPosition.collider != null ? (Vector2)nextPosition.collider.transform.position : Vector2.zero;
 
         List<Vector2> platingPositions = new List<Vector2>();
 

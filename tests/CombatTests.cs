@@ -235,17 +235,21 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
-    public void PlateOnARunOfOneTileIsCancelledAndTheWeaponComesBack()
+    public void PlateOnARunOfOneTileOrAboveAPitIsCancelledAndTheWeaponComesBack()
     {
-        var player = StartGame(knight: 3);
-        PlaceTile("Stone Tile", 2, 1);
-        Host.Step();
-        Click("Ability Tap Button");
-        Assert.True(Until(() => player.GetComponent<Animator>().CurrentState == "Cancelled", 30));
-        Seconds(0.3f);
-        Assert.Equal(1, player.transform.position.x, 3);
-        Assert.False(player.PerformingActive);
-        Assert.True(player.GetComponentInChildren<NormalWeapon>() != null);
+        foreach (bool pit in new[] { false, true })
+        {
+            var player = StartGame(knight: 3);
+            PlaceTile("Stone Tile", 2, 1);
+            if (pit) Object.Destroy(TileAt(1));
+            Host.Step();
+            Click("Ability Tap Button");
+            Assert.True(Until(() => player.GetComponent<Animator>().CurrentState == "Cancelled", 30));
+            Seconds(0.3f);
+            Assert.Equal(1, player.transform.position.x, 3);
+            Assert.False(player.PerformingActive);
+            Assert.True(player.GetComponentInChildren<NormalWeapon>() != null);
+        }
     }
 
     [Fact]
