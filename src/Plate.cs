@@ -138,7 +138,7 @@ public class Plate : MonoBehaviour, IActive
                 transform.position = Vector3.Lerp(origPos, origPos + Vector3.right, progress);
                 elapsed += Time.deltaTime;
 
-                if (platedTile == null && progress > 0.5f && progress < 0.6f) {
+                if (platedTile == null && progress > 0.5f) {
                     if (i > 0) {
                         plateRenderers[i - 1].sprite = normalPlateSprite;
                     }

@@ -219,19 +219,24 @@ public class CombatTests : SceneTest
     [Fact]
     public void PlatePlatesTheFlatRunAheadSurgesAlongItAndKillsEnemiesAbove()
     {
-        var player = StartGame(knight: 3);
-        PlaceTile("Stone Tile", 5, 1);
-        var enemy = EnemyAt(3);
-        Host.Step();
-        Click("Ability Tap Button");
-        Seconds(0.5f);
-        Assert.Equal(4, Object.FindObjectOfType<LevelCreator>().GetComponentsInChildren<PlatedTile>().Length);
-        Seconds(2);
-        Assert.True(enemy == null);
-        Assert.Equal(4, player.transform.position.x, 3);
-        Assert.False(player.PerformingActive);
-        Assert.False(player.Invulnerable);
-        Assert.True(player.GetComponentInChildren<NormalWeapon>() != null);
+        // Eight plates share the surge, so each takes a few frames only.
+        foreach (int run in new[] { 4, 8 })
+        {
+            var player = StartGame(knight: 3);
+            for (int x = 5; x <= run; x++) PlaceTile("Stone Tile", x, 0);
+            PlaceTile("Stone Tile", run + 1, 1);
+            var enemy = EnemyAt(3);
+            Host.Step();
+            Click("Ability Tap Button");
+            Seconds(0.8f);
+            Assert.Equal(run, Object.FindObjectOfType<LevelCreator>().GetComponentsInChildren<PlatedTile>().Length);
+            Seconds(2);
+            Assert.True(enemy == null);
+            Assert.Equal(run, player.transform.position.x, 3);
+            Assert.False(player.PerformingActive);
+            Assert.False(player.Invulnerable);
+            Assert.True(player.GetComponentInChildren<NormalWeapon>() != null);
+        }
     }
 
     [Fact]
