@@ -28,7 +28,7 @@ public class ScreenShake : MonoBehaviour
     private Transform camTransform;
     private CameraFollow follow;
 
-    void Start()
+    void Awake()
     {
         SceneManager.sceneLoaded += Reset;
         camTransform = Camera.main.transform;
