@@ -34,6 +34,7 @@ public class FallingTile : MonoBehaviour, ITrap
         if (!Active) return;
         if (collision.collider.CompareTag("Player"))
         {
+            Active = false;
             StartCoroutine(VFX());
             StartCoroutine(DelayFall());
         }
