@@ -11,14 +11,14 @@ public class TestCharacterSelector : MonoBehaviour
         characterInputField.onEndEdit.AddListener(
             (string s) =>
             {
-                GameManager.Singleton.SelectedCharacter = byte.Parse(s);
+                if (byte.TryParse(s, out byte character)) GameManager.Singleton.SelectedCharacter = character;
             }
         );
 
         weaponInputField.onEndEdit.AddListener(
             (string s) =>
             {
-                GameManager.Singleton.SelectedWeapon = byte.Parse(s);
+                if (byte.TryParse(s, out byte weapon)) GameManager.Singleton.SelectedWeapon = weapon;
             }
         );
     }
