@@ -40,6 +40,7 @@ public class HUDManager : Sirenix.OdinInspector.SerializedMonoBehaviour
         GameManager.Singleton.ExitCoinRoomHandler -= OnExitCoinRoom;
         GameManager.Singleton.CoinUpdateHandler -= OnCoinUpdate;
         GameManager.Singleton.GemUpdateHandler -= OnGemUpdate;
+        GameManager.Singleton.KeyUpdateHandler -= OnKeyUpdate;
         GameManager.Singleton.DistanceTravelledUpdateHandler -= OnDistanceUpdate;
     }
 
