@@ -193,7 +193,7 @@ public class LevelCreator : MonoBehaviour
 
             var levelTile = Instantiate(levelTiles[index].tile, previousPosition + new Vector2(tileSpacing, 0), Quaternion.identity, transform);
             levelTile.transform.position = new Vector3(levelTile.transform.position.x,
-                Mathf.Clamp(yPos, maxYBounds.x, maxYBounds.y), 0);
+                Mathf.Clamp(yPos, transform.position.y + maxYBounds.x, transform.position.y + maxYBounds.y), 0);
             previousPosition = levelTile.transform.position;
             heightIndex++;
             tileBuffer.Enqueue(levelTile.transform);
@@ -252,7 +252,7 @@ public class LevelCreator : MonoBehaviour
     {
         float randomTile = Random.value * (basicTileSpawnChance + trapTileSpawnChance + consumableTileSpawnChance + specialTileSpawnChance);
         TileType type = TileType.Normal;
-        List<Tile> list = null;
+        List<Tile> list = basicTiles;
 
         // Find the type of tile we are spawning
         if (randomTile < basicTileSpawnChance)
@@ -318,7 +318,7 @@ public class LevelCreator : MonoBehaviour
         int index = 0;
         for (int i = 0; i < list.Count; i++)
         {
-            float sum = list[i].spawnChance;
+            float sum = list[i].spawnChance + (gemTileSpawned ? 0 : gemTile.spawnChance);
             for (int j = 0; j < i; j++)
             {
                 sum += list[j].spawnChance;
