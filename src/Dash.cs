@@ -54,16 +54,15 @@ public class Dash : MonoBehaviour, IActive
             }
         }
 
-        RaycastHit2D life;
-        life = new RaycastHit2D();
+        RaycastHit2D landingHit;
 
         do
         {
-            life = Physics2D.Raycast((Vector2)transform.position + new Vector2(offset, -10f), Vector2.up, 20f, tileLayers);
+            landingHit = Physics2D.Raycast((Vector2)transform.position + new Vector2(offset, -10f), Vector2.up, 20f, tileLayers);
             offset++;
-        } while (life.collider == null);
+        } while (landingHit.collider == null);
 
-        dashLocation = (Vector2)life.collider.transform.position + Vector2.up * 1.25f;
+        dashLocation = (Vector2)landingHit.collider.transform.position + Vector2.up * 1.25f;
 
         StartCoroutine(DashCoroutine());
     }
