@@ -97,7 +97,7 @@ public class FireballProjectile : MonoBehaviour, IDamageable
     private IEnumerator BounceCoroutine()
     {
         float elapsed = 0f;
-        Vector2 bouncePosition = (Vector2)transform.position;
+        Vector2 bouncePosition = transform.position;
 
         float actualBounceDistance = bounceDistance + (originalPosition.x + launchDistance - bouncePosition.x);
 

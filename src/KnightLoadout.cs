@@ -13,12 +13,12 @@ public class KnightLoadout : MonoBehaviour
         {
             item.SetActive(false);
         }
-        knights[(int)GameManager.Singleton.SelectedCharacter].SetActive(true);
+        knights[GameManager.Singleton.SelectedCharacter].SetActive(true);
         
         foreach (GameObject item in weapons)
         {
             item.SetActive(false);
         }
-        weapons[(int)GameManager.Singleton.SelectedWeapon].SetActive(true);
+        weapons[GameManager.Singleton.SelectedWeapon].SetActive(true);
     }
 }

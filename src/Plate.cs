@@ -60,7 +60,7 @@ public class Plate : MonoBehaviour, IActive
     private IEnumerator PlatingExpansion()
     {
         int offset = 0;
-        RaycastHit2D nextPosition = new RaycastHit2D();
+        RaycastHit2D nextPosition;
 
         nextPosition = Physics2D.Raycast((Vector2)transform.position + new Vector2(0, -10), Vector2.up,
                        20, tileLayers);
